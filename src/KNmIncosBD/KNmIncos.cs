@@ -28,8 +28,8 @@ namespace KNmIncosBD
         object g_data_in;
         object g_data_out;
         string g_Txterror;
-        string g_valueA;
-        string g_valueB;
+        string g_server;
+        string g_port;
 
 
         public KNmIncos()
@@ -41,7 +41,7 @@ namespace KNmIncosBD
         {
             
             
-            Set_Appserver(g_valueA, g_valueB);
+            Set_Appserver(g_server, g_port);
             int p_error = ProgramLogin(g_data_in, out g_data_out, out g_Txterror);
             
             if (p_error == 1)
@@ -50,13 +50,13 @@ namespace KNmIncosBD
 
 
 
-        public void Set_Appserver(string valueA, string valueB)
+        public void Set_Appserver(string server, string port)
         {
-            g_valueA = valueA;
-            g_valueB = valueB;
+            g_server = server;
+            g_port = port;
 
 
-            com = new ServiceWrapper<ServiceReference.IKNmIncosWCF>(valueA,valueB).Channel;
+            com = new ServiceWrapper<ServiceReference.IKNmIncosWCF>(server,port).Channel;
            
         }
 
