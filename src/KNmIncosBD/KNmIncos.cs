@@ -173,11 +173,7 @@ namespace KNmIncosBD
             }
             try
             {
-                object data = com.AS_DataRequest(ProviderName, varParams);
-
-               
-
-                return data;
+                return com.AS_DataRequest(ProviderName, varParams);
             }
             catch (FaultException ex)
             {
@@ -187,9 +183,7 @@ namespace KNmIncosBD
             {
                 
                     InicializaServer();
-                    object data = com.AS_DataRequest(ProviderName, varParams);
-
-                    return data;
+                    return com.AS_DataRequest(ProviderName, varParams);
                
             }
             catch (TimeoutException ex)
@@ -207,9 +201,7 @@ namespace KNmIncosBD
             try
             {
                
-                object data = com.AS_GetProviderNames();
-              
-                return data;
+                return com.AS_GetProviderNames();
             }
             catch (FaultException ex)
             {
@@ -219,10 +211,7 @@ namespace KNmIncosBD
             {
 
                 InicializaServer();
-                object data = com.AS_GetProviderNames();
-              
-
-                return data;
+                return com.AS_GetProviderNames();
                 
             }
             catch (TimeoutException ex)
@@ -240,9 +229,7 @@ namespace KNmIncosBD
             try
             {
                 
-                object data = com.AS_GetParams(ProviderName, ref OwnerData);
-             
-                return data;
+                return com.AS_GetParams(ProviderName, ref OwnerData);
             }
             catch (FaultException ex)
             {
@@ -252,10 +239,7 @@ namespace KNmIncosBD
             {
                
                     InicializaServer();
-                    object data = com.AS_GetParams(ProviderName, ref OwnerData);
-                   
-
-                    return data;
+                    return com.AS_GetParams(ProviderName, ref OwnerData);
                
             }
             catch (TimeoutException ex)
@@ -273,10 +257,7 @@ namespace KNmIncosBD
             try
             {
  
-                object data = com.AS_RowRequest(ProviderName, Row, RequestType, ref OwnerData);
-               
-
-                return data;
+                return com.AS_RowRequest(ProviderName, Row, RequestType, ref OwnerData);
             }
             catch (FaultException ex)
             {
@@ -286,8 +267,7 @@ namespace KNmIncosBD
             {
 
                 InicializaServer();
-                object data = com.AS_RowRequest(ProviderName, Row, RequestType, ref OwnerData);
-                return data;
+                return com.AS_RowRequest(ProviderName, Row, RequestType, ref OwnerData);
 
                 
             }
@@ -419,8 +399,7 @@ namespace KNmIncosBD
         {
             try
             {
-                DateTime dtFecha = com.BuscarFechaServidor();
-                return dtFecha;
+                return com.BuscarFechaServidor();
             }
             catch (FaultException ex)
             {
@@ -504,8 +483,7 @@ namespace KNmIncosBD
  
                 object[] pObjPrograma = (object[])pDataIN;
                 
-                Int32 value = com.GenerarRMT(pObjPrograma);
-                return value;
+                return com.GenerarRMT(pObjPrograma);
             }
             catch (FaultException ex)
             {
